@@ -1,0 +1,7 @@
+namespace CondominiosNET.Tools.Launcher.Core;
+
+public interface ICurrentVersionStore
+{
+    string? GetCurrentVersion(string basePath);
+    void SetCurrentVersion(string basePath, string version);
+}

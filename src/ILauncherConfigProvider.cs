@@ -1,0 +1,6 @@
+namespace CondominiosNET.Tools.Launcher.Core;
+
+public interface ILauncherConfigProvider
+{
+    LauncherConfig LoadConfig();
+}
