@@ -5,7 +5,6 @@ namespace CondominiosNET.Tools.Launcher.Tests;
 
 public sealed class RulesTests : IDisposable
 {
-    private static readonly string LocalAppData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
     private readonly string _basePath = Directory.CreateTempSubdirectory().FullName;
 
     public void Dispose() => Directory.Delete(_basePath, recursive: true);
@@ -48,7 +47,9 @@ public sealed class RulesTests : IDisposable
     [InlineData("%LocalAppData%/tools", "tools")]
     [InlineData("", "CondominiosNET.Tools")]
     public void ResolveBasePath_UsesLocalAppData(string basePath, string expectedUnderLocalAppData) =>
-        Assert.Equal(Path.Combine(LocalAppData, expectedUnderLocalAppData), new EnvironmentPaths().ResolveBasePath(new LauncherConfig { BasePath = basePath }));
+        Assert.Equal(
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), expectedUnderLocalAppData),
+            new EnvironmentPaths().ResolveBasePath(new LauncherConfig { BasePath = basePath }));
 
     [Fact]
     public async Task InstallAsync_RefusesVersionOutsideVersionsFolder()
