@@ -3,7 +3,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
-using CondominiosNET.Tools.Launcher;
 using CondominiosNET.Tools.Launcher.Core;
 
 namespace CondominiosNET.Tools.Launcher.Tests;
