@@ -28,7 +28,7 @@ public sealed class HostProcessLauncher : IHostProcessLauncher
             UseShellExecute = false
         };
 
-        Process.Start(psi);
+        Process.Start(psi)?.Dispose();
         return Task.FromResult(true);
     }
 

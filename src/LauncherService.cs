@@ -48,30 +48,37 @@ public sealed class LauncherService : ILauncherService
 
             if (_config.CheckUpdatesOnStart)
             {
-                _logger.Info("Checking for updates...");
-                var manifest = await _manifestFetcher.FetchAsync(_config.UpdatesUrl, cancellationToken).ConfigureAwait(false);
-
-                if (manifest != null && _decider.IsUpdateRequired(localVersion, manifest))
+                try
                 {
-                    _logger.Info($"New version available: {manifest.LatestVersion}");
-                    var downloadsPath = _paths.GetDownloadsFolderPath(basePath);
-                    var packagePath = await _downloader.DownloadAsync(manifest.DownloadUrl, downloadsPath, cancellationToken).ConfigureAwait(false);
+                    _logger.Info("Checking for updates...");
+                    var manifest = await _manifestFetcher.FetchAsync(_config.UpdatesUrl, cancellationToken).ConfigureAwait(false);
 
-                    if (!string.IsNullOrWhiteSpace(packagePath) && !MatchesSha256(packagePath, manifest.Sha256))
+                    if (manifest != null && _decider.IsUpdateRequired(localVersion, manifest))
                     {
-                        _logger.Warn("Package checksum does not match the manifest; continuing with existing version if available.");
+                        _logger.Info($"New version available: {manifest.LatestVersion}");
+                        var downloadsPath = _paths.GetDownloadsFolderPath(basePath);
+                        var packagePath = await _downloader.DownloadAsync(manifest.DownloadUrl, downloadsPath, cancellationToken).ConfigureAwait(false);
+
+                        if (!string.IsNullOrWhiteSpace(packagePath) && !MatchesSha256(packagePath, manifest.Sha256))
+                        {
+                            _logger.Warn("Package checksum does not match the manifest; continuing with existing version if available.");
+                        }
+                        else if (!string.IsNullOrWhiteSpace(packagePath))
+                        {
+                            await _installer.InstallAsync(packagePath, basePath, manifest.LatestVersion, cancellationToken).ConfigureAwait(false);
+                            _versionStore.SetCurrentVersion(basePath, manifest.LatestVersion);
+                            localVersion = manifest.LatestVersion;
+                            updateApplied = true;
+                        }
+                        else
+                        {
+                            _logger.Warn("Package download failed; continuing with existing version if available.");
+                        }
                     }
-                    else if (!string.IsNullOrWhiteSpace(packagePath))
-                    {
-                        await _installer.InstallAsync(packagePath, basePath, manifest.LatestVersion, cancellationToken).ConfigureAwait(false);
-                        _versionStore.SetCurrentVersion(basePath, manifest.LatestVersion);
-                        localVersion = manifest.LatestVersion;
-                        updateApplied = true;
-                    }
-                    else
-                    {
-                        _logger.Warn("Package download failed; continuing with existing version if available.");
-                    }
+                }
+                catch (Exception ex) when (ex is HttpRequestException || (ex is TaskCanceledException && !cancellationToken.IsCancellationRequested))
+                {
+                    _logger.Warn($"Update check failed ({ex.Message}); continuing with existing version if available.");
                 }
             }
 

@@ -45,14 +45,20 @@ public sealed class LauncherServiceTests : IDisposable
     }
 
     [Theory]
-    [InlineData("00")]
-    [InlineData(null)]
-    public async Task RunAsync_StartsInstalledVersion_WhenChecksumIsWrongOrManifestIsMissing(string? sha256)
+    [InlineData("00", true)]
+    [InlineData(null, true)]
+    [InlineData(null, false)]
+    public async Task RunAsync_StartsInstalledVersion_WhenChecksumIsWrongOrManifestIsMissingOrServerIsDown(string? sha256, bool serverUp)
     {
         await new ZipPackageInstaller().InstallAsync(MakePackage(), _basePath, "1.0.0");
         if (sha256 != null)
         {
             Publish("2.0.0", sha256);
+        }
+
+        if (!serverUp)
+        {
+            _listener.Stop();
         }
 
         var result = await CreateLauncher(checkUpdatesOnStart: true).RunAsync();
