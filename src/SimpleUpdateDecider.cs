@@ -1,7 +1,7 @@
 namespace CondominiosNET.Tools.Launcher.Core;
 
 /// <summary>
-/// MVP version comparison.
+/// Simple version comparison.
 /// Strategy:
 /// - If versions parse as System.Version, compare normally.
 /// - Else, compare the strings ordinally, ignoring case; an update is available when the local one sorts first.
